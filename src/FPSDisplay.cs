@@ -1,0 +1,28 @@
+using UnityEngine;
+
+/// <summary>
+/// Shows frame time and FPS, smoothed by an exponential average.
+/// </summary>
+public class FPSDisplay : MonoBehaviour {
+    float deltaTime = 0.0f;
+
+    void Update() {
+        // Moves 10% toward each new frame time, so spikes are smoothed over roughly ten frames.
+        deltaTime += (Time.deltaTime - deltaTime) * 0.1f;
+    }
+
+    void OnGUI() {
+        int w = Screen.width, h = Screen.height;
+
+        GUIStyle style = new GUIStyle();
+
+        Rect rect = new Rect(0, 0, w, h * 2 / 100);
+        style.alignment = TextAnchor.UpperRight;
+        style.fontSize = h * 4 / 100;
+        style.normal.textColor = Color.white;
+        float msec = deltaTime * 1000.0f;
+        float fps = 1.0f / deltaTime;
+        string text = string.Format("{0:0.0} ms ({1:0.} fps)", msec, fps);
+        GUI.Label(rect, text, style);
+    }
+}
