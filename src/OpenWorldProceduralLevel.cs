@@ -445,7 +445,7 @@ public class OpenWorldProceduralLevel : MapBase
 			return Vector3.zero;
 		}
 
-		Map.LevelData tile = tiles[Random.Range(0, tiles.Count)];
+		LevelData tile = tiles[Random.Range(0, tiles.Count)];
 		int tries = 3;
 		while (tile.playerSpawnData.Length == 0 && tries > 0)
 		{
@@ -474,7 +474,7 @@ public class OpenWorldProceduralLevel : MapBase
 
 	public override Vector3 getEnemySpawnPoint()
 	{
-		Map.LevelData tile = getTileData(1, 1);
+		LevelData tile = getTileData(1, 1);
 
 		// Even when a centre tile exists, one call in ten picks a random tile instead.
 		if (tile == null || Random.value < 0.1f)

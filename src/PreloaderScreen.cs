@@ -18,7 +18,7 @@ public class PreloaderScreen : MenuBase {
         // Keeps the screen awake while loading.
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
-        GoogleAnalytics.StartTracking();
+        GoogleAnalytics.Client.StartTracking();
 
 		UM_GameServiceManager.OnPlayerConnected += OnGameServiceConnected;
 

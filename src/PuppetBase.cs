@@ -1,6 +1,5 @@
 using UnityEngine;
 using RootMotion.Dynamics;
-using RootMotion.FinalIK;
 using Enemy;
 
 public class PuppetBase : MonoBehaviour

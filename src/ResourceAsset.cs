@@ -218,3 +218,30 @@ public class ResourceHumanBaseExtra : ResourceAsset
 		return typeof(HumanBaseExtra);
 	}
 }
+
+/// <summary>
+/// An asset referenced by GUID and loaded through Resources on first use; Get keeps what it
+/// loaded. An empty GUID loads nothing.
+/// </summary>
+[System.Serializable]
+public class ResourceAsset
+{
+	public string GUID;
+
+	[NonSerialized]
+	UnityEngine.Object loaded;
+
+	protected T Get<T>() where T : UnityEngine.Object
+	{
+		if (loaded == null && !string.IsNullOrEmpty(GUID))
+		{
+			loaded = Resources.Load<T>(GUID);
+		}
+		return loaded as T;
+	}
+
+	protected ResourceRequest LoadAsync<T>() where T : UnityEngine.Object
+	{
+		return Resources.LoadAsync<T>(GUID);
+	}
+}

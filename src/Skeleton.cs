@@ -56,7 +56,7 @@ public class Skeleton : MonoBehaviour
 	/// <summary>
 	/// A null lookData leaves the current looks and extras untouched.
 	/// </summary>
-	public void updateLooks(HumanBaseData lookData, bool InGame)
+	public void updateLooks(HumanBaseData lookData, bool InGame = false)
 	{
 		if (lookData != null)
 		{

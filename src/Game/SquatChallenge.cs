@@ -1,9 +1,9 @@
 using UnityEngine;
 using System.Collections;
 using Helpers;
-using Game.Data;
+using Data;
 using UnityEngine.UI;
-using Game.AnimationEvent;
+using AnimationEvent;
 
 
 namespace Game

@@ -1,3 +1,6 @@
+using Data;
+using Game;
+using Helpers;
 using UnityEngine;
 
 namespace Map

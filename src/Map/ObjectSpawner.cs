@@ -159,7 +159,7 @@ namespace Map
 					}
 					if (ID == SpawnID.Coin)
 					{
-						gameObject2.GetComponent<CoinHandler>().flagExpired(expired: false);
+						gameObject2.GetComponent<CoinHandler>().flagExpired(false);
 					}
 				}
 				// Only this component is removed. The point stays as the parent of what it

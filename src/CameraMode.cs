@@ -1,0 +1,9 @@
+public enum CameraMode
+{
+    Idle,
+    FollowChar,
+    ConstantMove,
+    CloseUp,
+    ObjectPreview,
+    ObjectPreviewEnd
+}

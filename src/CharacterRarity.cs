@@ -1,0 +1,11 @@
+/// <summary>
+/// Only Common, Rare and Epic enter the random pools; Free counts as always unlocked.
+/// </summary>
+public enum CharacterRarity
+{
+    Free,
+    Common,
+    Rare,
+    Epic,
+    Legendary
+}

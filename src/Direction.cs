@@ -1,0 +1,7 @@
+public enum Direction
+{
+    Front,
+    Back,
+    Left,
+    Right
+}

@@ -1,0 +1,14 @@
+namespace Game
+{
+    /// <summary>
+    /// None means no powerup is running.
+    /// </summary>
+    public enum PowerupsType
+    {
+        None,
+        Dash,
+        Shield,
+        Magnet,
+        Slowmo
+    }
+}

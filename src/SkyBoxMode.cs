@@ -1,0 +1,6 @@
+public enum SkyBoxMode
+{
+    Day,
+    AfterNoon,
+    Night
+}
