@@ -34,8 +34,6 @@ namespace RootMotion.Dynamics
 	{
 		public float value;
 
-		public Weight() { }
-
 		public Weight(float value) => this.value = value;
 	}
 }

@@ -190,10 +190,11 @@ namespace UnityEngine
 				if (a is ScriptableObject so) { assets.Add(so); if (!IsEngine(ct)) work.Add((so, null, depth + 1)); }
 				return a;
 			}
-			// a blank child of the owner carrying the component; inactive when it is a project script, so it never runs
+			// a blank child of the owner carrying the component; inactive when it is a project script, so it never runs.
+			// It has a RectTransform (a Transform too), so UI scripts asking for one find it.
 			GameObject Placeholder(string name, Component owner, Type comp, int depth)
 			{
-				var g = new GameObject(name, comp == typeof(RectTransform) ? new[] { typeof(RectTransform) } : Type.EmptyTypes);
+				var g = new GameObject(name, typeof(RectTransform));
 				if (owner is not null) { g.transform.Attach(owner.transform); g.asset = owner.go.asset; }
 				else g.asset = true;
 				if (comp != null && !typeof(Transform).IsAssignableFrom(comp))

@@ -346,6 +346,8 @@ namespace UnityEngine
 				return;
 			}
 			c.done = true;
+			foreach (var w in cos.ToArray()) // a coroutine waiting on this one goes on at once
+				if (!w.done && w.kind == 3 && w.waitFor == c && !w.owner.destroyed && w.owner.go.activeInHierarchy) Step(w);
 		}
 
 		static void RunCos(bool endOfFrame)
