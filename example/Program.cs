@@ -33,15 +33,18 @@ static class Program
 	/// <summary>The scene, and once Main has started: the saved data it read, the language, the screens shown and the music.</summary>
 	static string Seen()
 	{
-		if (Scenes.Preloader) return "scene 0: PreloaderScreen";
+		if (Scenes.Preloader) return "scene 0: PreloaderScreen, showing " + Shown<CanvasGroup>(Scenes.Preloader);
 		global::Main main = global::Main.instance;
 		HumanBaseData skin = global::Main.activeSkin;
 		if (!main || skin == null) return "scene 1: Main";
-		string screens = string.Join(", ", typeof(global::Main).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-			.Select(f => f.GetValue(main) as MenuBase).Where(s => s && s.isActiveAndEnabled).Select(s => s.GetType().Name));
 		AudioClip music = AudioManager.instance.bgm.clip;
 		return $"scene 1: Main started | saved: money {GameData.money}, plays {GameData.numPlay}, best {GameData.bestTimer:0.00}, selected {GameData.selectedCharacter}, "
 			+ $"tutorial done {GameData.tutorialCompleted}, first start {GameData.firstTimeStart:u} | language {LanguangeManager.ActiveLanguange?.languange} "
-			+ $"| skin {skin.characterID} | screens {screens} | music {(music ? music.name : "none")}";
+			+ $"| skin {skin.characterID} | screens {Shown<MenuBase>(main)} | music {(music ? music.name : "none")}";
 	}
+
+	/// <summary>The names of the owner's T fields whose objects are shown.</summary>
+	static string Shown<T>(object owner) where T : Component =>
+		string.Join(", ", owner.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+			.Select(f => f.GetValue(owner) as T).Where(c => c && c.gameObject.activeInHierarchy).Select(c => c.name));
 }

@@ -10,7 +10,7 @@ namespace Game
     /// Runs one task at a time from the task list. Run events go to the active task; once it is
     /// done it pays a star, and the next task comes after the refresh wait
     /// (GameData.getTaskWaitRefreshTime) counted from GameData.timeStartTask. The list is taken in
-    /// turn, the refresh count picking the task among its first NumTasksMax entries.
+    /// turn, the refresh count picking the next one.
     /// </summary>
     class GameTaskManager : MonoBehaviour
     {
@@ -62,7 +62,7 @@ namespace Game
         {
             if (activeTask == null && tasks.Length > 0 && WaitLeft() <= 0)
             {
-                activeTask = tasks[numTaskRefresh % Mathf.Min(tasks.Length, GameSettings.NumTasksMax)];
+                activeTask = tasks[numTaskRefresh % tasks.Length];
             }
         }
 

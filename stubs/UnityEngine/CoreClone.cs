@@ -128,6 +128,13 @@ namespace UnityEngine
 
 		// ---------------------------------------------------------------- Fill
 
+		static readonly HashSet<(object, string)> empty = new HashSet<(object, string)>();
+		/// <summary>Marks fields of owner that the scene leaves empty on purpose (optional references): Fill keeps them null.</summary>
+		public static void Empty(object owner, params string[] fields)
+		{
+			foreach (var f in fields) empty.Add((owner, f));
+		}
+
 		/// <summary>Gives every unset serialized field of the scripts on gos and of the assets what Unity's
 		/// serializer would (see BRIEF: Fill). New ScriptableObjects are added to assets.</summary>
 		static void Fill(List<GameObject> gos, List<ScriptableObject> assets)
@@ -144,7 +151,7 @@ namespace UnityEngine
 				foreach (var f in Fields(o.GetType(), false))
 				{
 					var v = f.GetValue(o);
-					if (v == null) { v = Blank(f.FieldType, f.Name, owner, depth, nest); if (v != null) f.SetValue(o, v); }
+					if (v == null) { if (empty.Contains((o, f.Name))) continue; v = Blank(f.FieldType, f.Name, owner, depth, nest); if (v != null) f.SetValue(o, v); }
 					else if (nest < 10) Inside(v, owner, depth, nest + 1);
 				}
 			}
@@ -174,6 +181,7 @@ namespace UnityEngine
 				}
 				if (t == typeof(GameObject)) return Placeholder(name, owner, null, depth);
 				if (typeof(Transform).IsAssignableFrom(t)) return Placeholder(name, owner, t, depth).transform;
+				if (Core(t)) return null; // a field typed Object, Component, MonoBehaviour...: Unity leaves it empty
 				if (typeof(Component).IsAssignableFrom(t) && owner is not null)
 				{
 					var root = owner.transform;

@@ -142,7 +142,7 @@ namespace UnityEngine
 			Physics.gravity = new Vector3(0, -9.81f, 0);
 			Application.Clear();
 			QuitRequested = false; Errors.Clear(); OpenedURLs.Clear();
-			PlayerPrefs.Reload();
+			PlayerPrefs.Reload(); empty.Clear(); PluginHost.Reset();
 		}
 
 		/// <summary>The touches Input reports from now on (none ends touching).</summary>
