@@ -558,6 +558,7 @@ public class ControlScreen : MenuBase
 
             // trigger the powerups in game
             HumanBase.activeHuman.UsePowerups(currentPowerupData);
+            prevPowerupType = currentPowerupType;
             currentPowerupType = Game.PowerupsType.None;
 
             powerupPanel.hide();

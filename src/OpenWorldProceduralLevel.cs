@@ -73,6 +73,7 @@ public class OpenWorldProceduralLevel : MapBase
 			for (int i = 0; i < gridData.Length; i++)
             {
 				gridData[i] = false;
+				tileData[i] = null;
 			}
 
 			for (int i = 0; i < tiles.Count; i++)

@@ -93,9 +93,8 @@ namespace Helpers
 
         public static void SubmitScore(string id, float value)
         {
-            // Scores are dropped unless connected and GameManager.instance.duration is at least
-            // 60.
-            if(!Singleton<UM_GameServiceManager>.Instance.IsConnected || GameManager.instance.duration < 60f) 
+            // Scores are dropped unless connected; running scores also need a run of at least 60 s.
+            if(!Singleton<UM_GameServiceManager>.Instance.IsConnected || (id == GameSettings.LeaderboardRunningID && GameManager.instance.duration < 60f)) 
                 return;
             
             // The fraction is truncated, then running scores are scaled: 12.7 becomes 12, then
