@@ -22,8 +22,8 @@ public class StartTests : GameTest
 	[Theory]
 	[InlineData(1, "ninja", "nurse", "ninja")]
 	[InlineData(0, "", "nurse", "survivor")]
-	[InlineData(0, "", "farmer", "farmer")]
-	public void The_active_skin_is_the_sample_bundle_else_the_selection_and_the_tutorial_swaps_rolls_and_kendo(int tutorial, string bundle, string selected, string active)
+	[InlineData(0, "", "detective", "detective")]
+	public void The_active_skin_is_the_sample_bundle_else_the_selection_and_the_tutorial_swaps_rolls_and_kendo_and_its_camera_effect_shows(int tutorial, string bundle, string selected, string active)
 	{
 		PlayerPrefs.SetInt("TutorialCompleted", tutorial);
 		PlayerPrefs.SetString("sampleBundleCharacter", bundle);
@@ -31,6 +31,8 @@ public class StartTests : GameTest
 		Start();
 		Assert.Equal(active, Main.activeSkin.characterID);
 		Assert.Equal(selected, Main.selectedSkin.characterID);
+		Frames(1);
+		Assert.Equal(active == "detective", GameCamera.instance.GetComponent<CameraFilterPack_Color_GrayScale>() != null);
 	}
 
 	[Fact]
