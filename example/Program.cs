@@ -2,9 +2,11 @@
 // frames at 30 a second until Application.Quit or --seconds N, printing the log and, on every change, what the
 // player would see. PlayerPrefs live in GAME_DATA_PATH, else in a "data" folder beside the program.
 using System;
+using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using Data;
 using Localization;
 using UnityEngine;
@@ -17,8 +19,11 @@ static class Program
 		double seconds = at >= 0 && at + 1 < args.Length ? double.Parse(args[at + 1], CultureInfo.InvariantCulture) : double.PositiveInfinity;
 		Scenes.Start();
 		string shown = null;
+		Stopwatch clock = Stopwatch.StartNew();
 		for (int frame = 0; !EngineHost.QuitRequested && frame < seconds * 30; frame++)
 		{
+			int ahead = frame * 1000 / 30 - (int)clock.ElapsedMilliseconds;
+			if (ahead > 0) Thread.Sleep(ahead);
 			EngineHost.Frame();
 			string now = Seen();
 			if (now != shown) Console.WriteLine("[host] " + (shown = now));
