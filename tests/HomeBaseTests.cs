@@ -1,4 +1,3 @@
-using System.Reflection;
 using Data;
 using UI;
 using UnityEngine;
@@ -7,9 +6,6 @@ using Xunit;
 
 public class HomeBaseTests : GameTest
 {
-	static void Set(object obj, string name, object value) =>
-		obj.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(obj, value);
-
 	/// <summary>One squat as the shared controller plays it: down to the bottom, then up to the top.</summary>
 	static void Squat(Animator a, bool down = true)
 	{

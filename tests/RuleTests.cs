@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using Data;
 using Game;
 using UnityEngine;
@@ -8,9 +7,6 @@ using Xunit;
 
 public class RuleTests : GameTest
 {
-	static void Set(object obj, string name, object value) =>
-		obj.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(obj, value);
-
 	static void Touch(float x, float y, TouchPhase phase) => EngineHost.SetTouches(new Touch { position = new Vector2(x, y), phase = phase });
 
 	[Fact]

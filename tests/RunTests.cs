@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using Data;
 using Game;
 using UnityEngine;
@@ -18,9 +17,6 @@ public class RunTests : GameTest
 		Frames(1);
 		EngineHost.SetTouches();
 	}
-
-	static void Set(object obj, string name, object value) =>
-		obj.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(obj, value);
 
 	/// <summary>The game scene with the tutorial done, the runner placed and the start button pressed.</summary>
 	GameManager StartRun()

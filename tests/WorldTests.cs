@@ -96,7 +96,7 @@ public class WorldTests : GameTest
 	{
 		Run();
 		runner.setChase();
-		typeof(GameManager).GetField("speedUpTimer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(game, 20f);
+		Set(game, "speedUpTimer", 20f);
 		Frames(1);
 		Assert.Equal(1, game.speedUpCount);
 		DropHeli heli = Under<DropHeli>(game.temp).Single();

@@ -57,11 +57,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Below(includeInactive).OfType<T>().ToArray();
 		public T AddComponent<T>() where T : Component => (T)EngineHost.Add(this, typeof(T));
 		public Component AddComponent(Type componentType) => EngineHost.Add(this, componentType);
-		/// <summary>Calls the named method on every behaviour of this object that has one.</summary>
-		public void SendMessage(string methodName, object value = null)
-		{
-			foreach (var c in comps.ToArray()) if (c is Behaviour) EngineHost.Send(c, methodName, value);
-		}
 	}
 
 	public class Component : Object
@@ -74,7 +69,6 @@ namespace UnityEngine
 		public T GetComponent<T>() => go.GetComponent<T>();
 		public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
-		public void SendMessage(string methodName, object value = null) => go.SendMessage(methodName, value);
 	}
 
 	public class Behaviour : Component

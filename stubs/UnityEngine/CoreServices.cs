@@ -33,7 +33,6 @@ namespace UnityEngine
 	{
 		public static int touchCount => EngineHost.touches.Length;
 		public static Touch[] touches => (Touch[])EngineHost.touches.Clone();
-		public static Touch GetTouch(int index) => EngineHost.touches[index];
 		/// <summary>A touch counts as a held key (the mouse button a touch stands for).</summary>
 		public static bool anyKey => EngineHost.touches.Length > 0;
 		public static bool GetKeyUp(KeyCode key) => EngineHost.keysUp.Contains(key);
@@ -77,7 +76,6 @@ namespace UnityEngine
 		public static void LogWarning(object message) => Write(LogType.Warning, message?.ToString() ?? "Null", "");
 		public static void LogError(object message) => Write(LogType.Error, message?.ToString() ?? "Null", "");
 		public static void LogException(Exception exception) => Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "");
-		public static void Assert(bool condition, object message = null) { if (!condition) Write(LogType.Assert, message?.ToString() ?? "Assertion failed", ""); }
 
 		/// <summary>Prints (Log not when EngineHost.Quiet), records errors in EngineHost.Errors, raises Application.logMessageReceived.</summary>
 		static void Write(LogType type, string text, string stack)
@@ -124,7 +122,6 @@ namespace UnityEngine
 		public static void SetInt(string key, int value) { DeleteKey(key); ints[key] = value; }
 		public static void SetFloat(string key, float value) { DeleteKey(key); floats[key] = value; }
 		public static void SetString(string key, string value) { DeleteKey(key); strings[key] = value; }
-		public static bool HasKey(string key) => ints.ContainsKey(key) || floats.ContainsKey(key) || strings.ContainsKey(key);
 		public static void DeleteKey(string key) { ints.Remove(key); floats.Remove(key); strings.Remove(key); }
 	}
 
