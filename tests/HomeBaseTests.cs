@@ -1,3 +1,4 @@
+using System.Linq;
 using Data;
 using UI;
 using UnityEngine;
@@ -32,17 +33,8 @@ public class HomeBaseTests : GameTest
 	{
 		Main main = Start();
 		BaseManagementScreen home = Scenes.HomeBase;
-		Color red = new Color(1, 0, 0), blue = new Color(0, 0, 1);
 		SceneSetup farm = Field<SceneSetup>(home, "FarmSceneData");
-		farm.CameraPosition.position = new Vector3(0, 3, -10);
-		farm.PanelAnims = new PanelAnimator[3];
-		for (int i = 0; i < 3; i++)
-		{
-			farm.PanelAnims[i] = new GameObject("Panel", typeof(Image)).AddComponent<PanelAnimator>();
-			farm.PanelAnims[i].transform.SetParent(new GameObject("Button").transform);
-		}
-		Field<Gradient>(home, "buttonsGradient").SetKeys(new[] { new GradientColorKey(red, 0), new GradientColorKey(blue, 1) }, new[] { new GradientAlphaKey(1, 0) });
-
+		Gradient colours = Field<Gradient>(home, "buttonsGradient");
 		main.InitBaseManagement();
 		Assert.True(home.gameObject.activeSelf);
 		Assert.Same(AudioManager.instance.baseMusic, AudioManager.instance.bgm.clip);
@@ -51,13 +43,17 @@ public class HomeBaseTests : GameTest
 		home.VisitGym();
 		home.VisitDiner();
 		home.VisitFarm();
-		Assert.Equal(new Vector3(0, 8, -10), GameCamera.instance.transform.position);
+		Vector3 mark = farm.CameraPosition.position;
+		Assert.Equal(mark + Vector3.up * 5, GameCamera.instance.transform.position);
 		Frames(15);
-		Assert.InRange(GameCamera.instance.transform.position.y, 4, 7);
+		Assert.InRange(GameCamera.instance.transform.position.y, mark.y + 1, mark.y + 4);
 		Frames(16);
-		Assert.Equal(new Vector3(0, 3, -10), GameCamera.instance.transform.position);
-		Assert.Equal(red, farm.PanelImages[0].color);
-		Assert.Equal(blue, farm.PanelImages[2].color);
+		Assert.Equal(mark, GameCamera.instance.transform.position);
+		Assert.Equal(farm.CharacterPosition.position, home.characterSkeleton.transform.position);
+		Assert.Equal(new[] { "FarmProps" }, System.Array.FindAll(Field<GameObject[]>(home, "baseObjects"), o => o.activeSelf).Select(o => o.name));
+		Assert.Equal(colours.Evaluate(0), farm.PanelImages[0].color);
+		Assert.Equal(colours.Evaluate(1), farm.PanelImages[2].color);
+		Assert.NotEqual(farm.PanelImages[0].color, farm.PanelImages[2].color);
 		Assert.Equal(0.2f, farm.PanelAnims[0].delay, 4);
 
 		home.StartSquatChallenge();
@@ -73,17 +69,21 @@ public class HomeBaseTests : GameTest
 		EndRace();
 		Assert.Contains(("best_squats", 16L), UM_GameServiceManager.Scores);
 		Assert.Equal("You win!", Field<Text>(Scenes.Squat, "rewardResultText").text);
+		GameObject offer = Field<PanelAnimator>(Scenes.Squat, "m_watchVideoAnim").gameObject;
+		Assert.True(Field<PanelAnimator>(Scenes.Squat, "m_resultAnim").gameObject.activeSelf && offer.activeSelf);
 		Frames(6);
 		Assert.Equal(" 5", Field<Text>(Scenes.Squat, "squatRewardText").text);
 		Scenes.Squat.ShowVideoAds();
 		Frames(10);
 		Assert.Equal(" 10", Field<Text>(Scenes.Squat, "squatRewardText").text);
+		Assert.False(offer.activeSelf);
 		Scenes.Squat.backToMenu();
 		Assert.Equal(10, GameData.money);
 
 		EngineHost.KeyUp(KeyCode.Escape);
 		Frames(1);
 		Assert.True(main.characterSelect.gameObject.activeSelf);
+		Assert.False(Scenes.Squat.gameObject.activeInHierarchy);
 		Assert.Empty(EngineHost.Errors);
 	}
 

@@ -92,6 +92,9 @@ public class MenuTests : GameTest
 	[Fact]
 	public void Season_promo_frees_a_character_only_in_its_season_and_gifts_are_unique_until_six_unlocks()
 	{
+		// five drawable characters owned; the default's key is never written
+		string[] owned = { "nurse", "farmer", "detective", "ninja", "astronaut" };
+		foreach (string id in owned) PlayerPrefs.SetInt(id, 1);
 		Main main = Start();
 		CharacterSelect select = main.characterSelect;
 		main.activeSeason = main.seasons[0];
@@ -109,16 +112,18 @@ public class MenuTests : GameTest
 		select.purchaseGift();
 		Assert.Equal(199, GameData.money);
 		Assert.False(main.charUnlockScreen.gameObject.activeSelf);
-		foreach (string id in new[] { "nurse", "farmer", "detective", "ninja" })
-			GameData.UnlockCharacter(main.GetHumanData(id));
+		Assert.Equal(5, GameData.unlockedCharsID.Count);
 		main.setMoney(400);
 		select.purchaseGift();
-		Assert.Equal("astronaut", Main.activeSkin.characterID);
+		string won = Main.activeSkin.characterID;
+		Assert.Contains(won, new[] { "mechanic", "chef" });
+		Assert.Equal(6, GameData.unlockedCharsID.Count);
+		GameData.UnlockCharacter(main.GetHumanData(won == "chef" ? "mechanic" : "chef"));
 		main.initCharSelect();
 		select.purchaseGift();
 		Assert.Equal(0, GameData.money);
 		Assert.Contains(GoogleAnalytics.Client.Hits, h => h.StartsWith("Event GameEvent CharUnlockRepeat"));
-		Assert.Equal(6, GameData.unlockedCharsID.Count);
+		Assert.Equal(7, GameData.unlockedCharsID.Count);
 	}
 
 	[Fact]
@@ -155,11 +160,16 @@ public class MenuTests : GameTest
 		Back();
 		Assert.Equal(settings.Close, Main.BackButtonHandler);
 		Back();
+		Seconds(1.5f);
+		Assert.False(Field<PanelAnimator>(settings, "mainPanel").gameObject.activeInHierarchy);
+		Assert.True(main.controlScreen.gameObject.activeInHierarchy);
 		Back();
-		Assert.True(quit.activeSelf);
+		Assert.True(quit.activeInHierarchy);
 		Back();
 		Assert.False(quit.activeSelf);
+		main.initGame();
 		Back();
+		Assert.True(quit.activeInHierarchy);
 		settings.QuitPromptConfirm();
 		Assert.True(EngineHost.QuitRequested);
 		Assert.Empty(EngineHost.Errors);

@@ -18,9 +18,8 @@ public class RewardTests : GameTest
 		Main main = Played();
 		Assert.True(main.giftPopupScreen.gameObject.activeSelf);
 		CashOpeningScreen screen = Scenes.CashOpening;
-		Field<Transform>(screen, "doorOpenTransform").rotation = Quaternion.Euler(0, 90, 0);
-		Field<Transform>(screen, "lookChestsTransform").position = new Vector3(3, 2, 1);
-		main.giftPopupScreen.TriggerCashOpening();
+		main.giftPopupScreen.AcceptGiftConfirm();
+		Frames(2);
 		int gift = Field<int>(screen, "freeGiftValue");
 		Assert.InRange(gift, 200, 219);
 		Assert.True(screen.gameObject.activeSelf);
@@ -28,21 +27,25 @@ public class RewardTests : GameTest
 		Seconds(4.5f);
 		Assert.Equal(AnimationState.WaitForInput, Field<AnimationState>(screen, "state"));
 		Assert.InRange(Field<Transform>(screen, "doorTransform").eulerAngles.y, 80, 90);
-		Assert.Equal(new Vector3(3, 2, 1), GameCamera.instance.transform.position);
+		Assert.Equal(Field<Transform>(screen, "lookChestsTransform").position, GameCamera.instance.transform.position);
+		Assert.All(Field<PanelAnimatorMovement[]>(screen, "selectChestButtons"), b => Assert.True(b.gameObject.activeSelf));
 
-		Animator chest = new GameObject("Chest").AddComponent<Animator>();
-		screen.OpenChest(chest);
-		screen.OpenChest(chest);
+		screen.OpenChest(Scenes.Chests[1]);
+		screen.OpenChest(Scenes.Chests[0]);
 		Assert.Equal(gift, GameData.money);
-		Assert.True(chest.GetBool("Open"));
+		Assert.True(Scenes.Chests[1].GetBool("Open"));
+		Assert.False(Scenes.Chests[0].GetBool("Open"));
 		Assert.Equal(1, PlayerPrefs.GetInt("numGift"));
 		Assert.Equal(120, GameData.nextGiftDuration);
 		Assert.True(DateTime.UtcNow - GameData.timeStartToNextGift < TimeSpan.FromSeconds(5));
+		GameObject doubler = Field<PanelAnimator>(screen, "doubleCoinButton").gameObject;
+		Assert.True(doubler.activeSelf);
 		screen.DoubleChestCoins();
 		Seconds(1.5f);
 		Assert.Equal(2 * gift, GameData.money);
 		Assert.Equal(" " + 2 * gift, Field<Text>(screen, "coinEarnedText").text);
 		Assert.Equal(2 * gift, PlayerPrefs.GetInt("money"));
+		Assert.False(doubler.activeSelf);
 
 		screen.SetupPreviousScreen();
 		Assert.False(screen.gameObject.activeSelf);

@@ -46,19 +46,19 @@ public class TaskTests : GameTest
 	[Fact]
 	public void Next_task_comes_in_turn_once_the_wait_is_over_and_counts_only_its_events_in_a_run()
 	{
-		PlayerPrefs.SetInt("numTaskRefresh", 7);
+		PlayerPrefs.SetInt("numTaskRefresh", 9);
 		PlayerPrefs.SetInt("activeTask", -1);
 		Start();
 		Frames(1);
 		GameTaskManager tasks = GameTaskManager.Instance;
 		Assert.Null(tasks.activeTask);
-		GameData.timeStartTask = DateTime.UtcNow.AddSeconds(-1199);
+		GameData.timeStartTask = DateTime.UtcNow.AddSeconds(-2399);
 		tasks.SwitchToIngame(false);
 		Assert.Null(tasks.activeTask);
-		GameData.timeStartTask = DateTime.UtcNow.AddSeconds(-1200);
+		GameData.timeStartTask = DateTime.UtcNow.AddSeconds(-2400);
 		tasks.SwitchToIngame(false);
 		TaskBase paper = tasks.activeTask;
-		Assert.Same(tasks.tasks[7 % 6], paper);
+		Assert.Same(tasks.tasks[9 % 8], paper);
 		tasks.CustomEventTrigger(TaskEvent.TaskObjectPick, SpawnItem.ToiletPaper);
 		Assert.Equal(0, paper.Progress());
 		GameManager.instance.StartGame();

@@ -182,6 +182,23 @@ public class WorldTests : GameTest
 		Assert.Empty(EngineHost.Errors);
 	}
 
+	[Theory]
+	[InlineData(6)]
+	[InlineData(7)]
+	public void Water_bottle_and_boombox_tasks_put_their_items_on_the_task_points_and_prompt_near_one(int task)
+	{
+		Run(task);
+		bool bottle = task == 6;
+		Transform[] points = game.temp.GetComponentsInChildren<Transform>().Where(t => t.name == "TaskObject").ToArray();
+		Assert.NotEmpty(points);
+		Assert.All(points, p => Assert.True(bottle ? p.GetComponentInChildren<TaskObjectHandler>() : p.GetComponentInChildren<BoomboxKnock>()));
+		Object.Instantiate(bottle ? game.sourceWaterBottle : game.sourceBoombox, Ahead(8), Quaternion.identity);
+		Frames(1);
+		Assert.Equal(LanguangeManager.getTranslation(bottle ? "task_tutorial_water_bottle" : "task_tutorial_boombox"), Field<Text>(Main.instance.controlScreen, "taskTutorialText").text);
+		Assert.False(bottle ? GameData.CollectWaterBottleTaskTutorial : GameData.KnockBoomboxTaskTutorial);
+		Assert.Empty(EngineHost.Errors);
+	}
+
 	[Fact]
 	public void Flamingo_is_knocked_down_only_by_a_runner_part_with_a_rigidbody()
 	{
