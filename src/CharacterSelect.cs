@@ -152,13 +152,13 @@ public class CharacterSelect : MenuBase
                 button.padlock.SetActive(true);
             }
 
-            // Main.activeSkin is read here without a null check, so it must be set by this point.
-            if (button.data.characterID == Main.activeSkin.characterID)
+            // With no active skin yet, the fallback skin chosen above is the one shown.
+            if (button.data.characterID == (Main.activeSkin ?? currentSkin).characterID)
             {
                 StartCoroutine(ScrollToButton(button));
             }
         }
-        updateCharSelection(Main.activeSkin);
+        updateCharSelection(Main.activeSkin ?? currentSkin);
 
         // disable extra info
         characterExtraDesc.gameObject.SetActive(false);

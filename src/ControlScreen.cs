@@ -462,6 +462,7 @@ public class ControlScreen : MenuBase
     IEnumerator UpdateJoystick()
     {
         joystickCanvas.alpha = 0;
+        joystickCanvas.gameObject.SetActive(true);
         // Alpha rises to full in half a second while pressed; after the duration runs out it fades
         // at 5 per second.
         while ( showJoystickDuration > 0 )
@@ -489,8 +490,7 @@ public class ControlScreen : MenuBase
             yield return null;
         }
 
-        // The joystick canvas is disabled here and init does not re-enable it, so later runs may
-        // not show it.
+        // The joystick canvas is disabled here; the next run's UpdateJoystick enables it again.
         joystickCanvas.gameObject.SetActive(false);
     }
 

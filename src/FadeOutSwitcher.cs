@@ -37,7 +37,7 @@ public class FadeOutSwitcher : MonoBehaviour {
 				}
 
 				for (int i = 0; i < m_alphaRenderers.Length; i++) {
-					m_alphaRenderers [i].material = m_alphaMaterials [Mathf.Min (0, m_alphaMaterials.Length)];
+					m_alphaRenderers [i].material = m_alphaMaterials [Mathf.Min (i, m_alphaMaterials.Length - 1)];
 				}
 			} else {
 				if (m_originalMaterial == null) {

@@ -214,7 +214,8 @@ public class GameCamera : MonoBehaviour
 			// Unlike the other modes, there is no null check on target here.
 			case CameraMode.ConstantMove:
 			{
-				Vector3 pos = transform.position;
+				// The shake is taken off before it is added again, so it does not add up.
+				Vector3 pos = transform.position - shakeVector;
 				// Only ever moves down x, at 1 unit per second, and never goes past the target's
 				// offset x.
 				pos.x = Mathf.Min(pos.x - Time.deltaTime, target.position.x + shift.x);

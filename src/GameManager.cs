@@ -835,6 +835,7 @@ public class GameManager : MonoBehaviour {
 					EnemyBase enemyBase = enemies [i];
 					if (enemyBase == null) {
 						enemies.RemoveAt (i);
+						i--;
 					} else {
 						Vector3 offsetFromPlayer = enemyBase.charTransform.position - HumanBase.activeHuman.cameraLockPuppet.position;
 
@@ -842,6 +843,7 @@ public class GameManager : MonoBehaviour {
 							enemyBase.charTransform.position.y > 30) {
 							enemySpawnTimer = 0;
 							enemies.Remove (enemyBase);
+							i--;
 							Destroy (enemyBase.mainChar.gameObject);
 						}
 					}

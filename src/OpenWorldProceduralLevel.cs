@@ -460,10 +460,10 @@ public class OpenWorldProceduralLevel : MapBase
 		}
 
 		Vector3 spawnPoint = tile.playerSpawnData[Random.Range(0, tile.playerSpawnData.Length)].getSpawnPoint();
-		currentTilePos.x = prevTilePos.x = Mathf.Floor(spawnPoint.x / 10f);
-		currentTilePos.y = prevTilePos.y = Mathf.Floor(spawnPoint.y / 10f);
-		// Forces a mismatch with prevTilePos so the next Update runs a fill.
-		currentTilePos.x = -1;
+		currentTilePos.x = prevTilePos.x = Mathf.Floor(spawnPoint.x / FixedTile.GRID_SIZE);
+		currentTilePos.y = prevTilePos.y = Mathf.Floor(spawnPoint.z / FixedTile.GRID_SIZE);
+		// Forces a mismatch with the current tile so the next Update runs a fill.
+		prevTilePos.x = -1;
 
 		return spawnPoint;
 	}

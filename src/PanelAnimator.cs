@@ -61,6 +61,10 @@ public class PanelAnimatorColor : PanelAnimator {
 	bool needInit = true;
 	bool isFoward = true;
 
+	void Start() {
+		animCurve = UIManager.instance.getCurve(animationType);
+	}
+
 	/// <summary>
 	/// The graphic and the curve are cached on the first call only, so UIManager.instance must
 	/// already exist. Every call restarts the fade from initColor after delay.
@@ -232,6 +236,7 @@ public class PanelAnimatorMovement : PanelAnimator {
         PanelInit();
 		rectTransform.anchoredPosition = endPosition;
 		isShow = false;
+		progress = duration;
 
 		base.gotoEnd();
 
@@ -240,6 +245,7 @@ public class PanelAnimatorMovement : PanelAnimator {
 	public override void gotoStart() {
         PanelInit();
 		isShow = true;
+		progress = 0;
 		rectTransform.anchoredPosition = startPosition;
 
 		base.gotoStart();
@@ -351,7 +357,7 @@ internal class PanelAnimatorMovementAnchor : PanelAnimator {
 
 		if(isShow) {
 			if(progress < 1) {
-				progress += Time.deltaTime;
+				progress += Time.deltaTime / duration;
 			} else {
 
 				enabled = false;
@@ -359,7 +365,7 @@ internal class PanelAnimatorMovementAnchor : PanelAnimator {
 				OnShowEndAnim.Invoke();
 			}
 		} else if (progress > 0) {
-			progress -= Time.deltaTime;
+			progress -= Time.deltaTime / duration;
 		} else {
 
 			enabled = false;
@@ -369,7 +375,7 @@ internal class PanelAnimatorMovementAnchor : PanelAnimator {
 		}
 
 		// Anchor positions are read every frame, so moving an anchor moves the panel with it.
-		transform.position = Vector3.Lerp(startAnchor.position, endAnchor.position, animCurve.Evaluate(progress / duration));
+		transform.position = Vector3.Lerp(startAnchor.position, endAnchor.position, animCurve.Evaluate(progress));
 
 	}
 }

@@ -30,6 +30,18 @@ public class LevelRuleTests : GameTest
 	}
 
 	[Fact]
+	public void Tiles_fill_around_a_runner_spawned_near_its_tiles_corner()
+	{
+		PlayerPrefs.SetInt("TutorialCompleted", 1);
+		Scenes.BuildGame();
+		foreach (Map.TileData theme in Field<Map.TileData[]>(Scenes.World, "tileDatas"))
+			foreach (ResourceFixedTile tile in theme.ResourceTiles) tile.Get().playerSpawnData[0].transform.localPosition = new Vector3(5, 0, 5);
+		Frames(2);
+		Assert.Equal(new Vector3(5, 0, 5), HumanBase.activeHuman.transform.position);
+		Assert.Equal(9, Field<List<FixedTile>>(Scenes.World, "tiles").Count);
+	}
+
+	[Fact]
 	public void Language_json_merge_keeps_or_replaces_values_and_missing_keys_show_bracketed()
 	{
 		JSONObject first = new JSONObject("{\"keys\":[{\"ID\":\"a\",\"Value\":\"A1\"},{\"ID\":\"b\",\"Value\":\"B1\"}]}"),

@@ -163,7 +163,10 @@ public class RunTests : GameTest
 		GameManager game = StartRun();
 		HumanBase runner = HumanBase.activeHuman;
 		Assert.True(Everyplay.IsRecording);
-		Frames(5);
+		CanvasGroup joystick = Field<CanvasGroup>(Main.instance.controlScreen, "joystickCanvas");
+		Set(Main.instance.controlScreen, "showJoystickDuration", 0f);
+		Frames(8);
+		Assert.False(joystick.gameObject.activeSelf);
 		game.duration = 61.5f;
 		game.coinEarned = 7;
 		GameObject body = runner.mainChar.GetComponentInChildren<CharDispatchCollision>().gameObject;
@@ -192,6 +195,12 @@ public class RunTests : GameTest
 		Assert.Equal(plays == 4, Scenes.Bundle.gameObject.activeSelf);
 		Assert.Equal(plays != 4, Main.instance.controlScreen.gameObject.activeSelf);
 		Assert.Equal(unlocked == 3 ? 1 : 0, MobileNativeRateUs.Shown.Count);
+		if (plays != 4)
+		{
+			game.StartGame();
+			Frames(1);
+			Assert.True(joystick.gameObject.activeSelf);
+		}
 		Assert.Empty(EngineHost.Errors);
 	}
 }

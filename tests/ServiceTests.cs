@@ -93,7 +93,7 @@ public class ServiceTests : GameTest
 		Frames(1);
 		Assert.False(GameData.askForRate);
 		Assert.Equal(0, PlayerPrefs.GetInt("askForRate"));
-		Assert.StartsWith("market://details?id=", EngineHost.OpenedURLs.Single());
+		Assert.Equal("market://details?id=" + GameSettings.packageName, EngineHost.OpenedURLs.Single());
 		Assert.Empty(EngineHost.Errors);
 	}
 

@@ -70,6 +70,10 @@ public class WorldTests : GameTest
 		Assert.Contains(Under<ParticleRemover>(game.temp), p => p.name == "Explosion(Clone)");
 		Seconds(1);
 		Assert.Equal(3, game.enemies.Count(e => e.fallBehaviour.Activations == 1));
+
+		ExplodingVehicles parked = Object.Instantiate(game.currentExplodingVehicle[0], Ahead(100), GameInput.targetRotation);
+		Frames(2);
+		Assert.True(Field<bool>(parked, "alive"));
 		Assert.Empty(EngineHost.Errors);
 	}
 

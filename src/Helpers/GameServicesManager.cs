@@ -39,6 +39,12 @@ namespace Helpers
 			}
 		}	
 
+		void OnDestroy()
+		{
+			// The event is static, so a destroyed manager must not stay subscribed.
+			UM_GameServiceManager.OnPlayerConnected -= OnUserConnected;
+		}
+
 
 		void OnUserConnected() 
 		{

@@ -19,8 +19,8 @@ public class NativeRate
                     Localization.LanguangeManager.getTranslation("ask_rate_later"),
                     Localization.LanguangeManager.getTranslation("ask_rate_no"));
 
-        popUp.SetAndroidAppUrl("market://details?id=" + "com.synenex.chasyzombie");
-        popUp.SetAppleId("com.synenex.chasyzombie");
+        popUp.SetAndroidAppUrl("market://details?id=" + GameSettings.packageName);
+        popUp.SetAppleId(GameSettings.packageName);
 
         //subscribe for popup callback event:
         popUp.OnComplete += OnRatePopUpClose;
@@ -46,8 +46,8 @@ public class NativeRate
 				Localization.LanguangeManager.getTranslation("ask_rate_later"),
 				Localization.LanguangeManager.getTranslation("ask_rate_no"));
 
-			popUp.SetAndroidAppUrl("market://details?id=" + "com.synenex.chasyzombie");
-			popUp.SetAppleId("com.synenex.chasyzombie");
+			popUp.SetAndroidAppUrl("market://details?id=" + GameSettings.packageName);
+			popUp.SetAppleId(GameSettings.packageName);
 
                 //subscribe for popout callback event:
             popUp.OnComplete += OnRatePopUpClose;

@@ -20,11 +20,11 @@ namespace Helpers
 		public static Vector3 GetRandomPointOutsideCamera()
 		{
 			// Picks one of four sides relative to GameInput.RotationShift around the origin. On
-			// the chosen axis the point sits 40 to 45 units out; on the other it is uniform within
-			// plus or minus that distance.
+			// the chosen axis the point sits 18 to 23 units out to the side, or 40 to 45 ahead or
+			// behind; on the other axis it is uniform within plus or minus that axis' distance.
 			Vector3 position = Vector3.zero;
 
-			float pX = GameSettings.SpawnDistanceY + Random.value * 5.0f;
+			float pX = GameSettings.SpawnDistanceX + Random.value * 5.0f;
 			float pY = GameSettings.SpawnDistanceY + Random.value * 5.0f;
 
 			if (Random.value < 0.5f) 

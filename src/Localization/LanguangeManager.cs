@@ -55,10 +55,11 @@ namespace Localization{
 		}
 
 		/// <summary>
-		/// dict is not cleared, so keys missing from the new language keep the old text.
+		/// dict is cleared first, so keys missing from the new language do not keep the old text.
 		/// </summary>
 		void InitializeLanguange(){
 			activeLanguange = languangeList[languangeActiveQueue];
+			dict.Clear();
 			activeLanguange.init(dict);
 			languangeUpdatedEvent.Invoke();
 		}

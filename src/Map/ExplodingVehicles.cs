@@ -87,8 +87,8 @@ namespace Map
                             Destroy(gameObject);
                     }
                 }
-                // lifeTimer is set only in ActiveCharge.
-                if (lifeTimer <= 0 || !GameManager.instance.spawnVehicles)
+                // lifeTimer is set only in ActiveCharge, so it runs out only once charged.
+                if ((charged && lifeTimer <= 0) || !GameManager.instance.spawnVehicles)
                 {
                     Explode();
                 }

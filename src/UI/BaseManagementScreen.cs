@@ -151,12 +151,12 @@ namespace UI
                 scene.SceneObjects[i].SetActive(true);
             }
 
-            // Panel count minus one; with a single panel this is zero and i / len is not a number.
+            // Panel count minus one; a single panel takes the gradient's start.
             float len = scene.PanelAnims.Length - 1;
 
             for (int i = 0; i < scene.PanelAnims.Length; i++)
             {
-                scene.PanelImages[i].color = buttonsGradient.Evaluate(i / len);
+                scene.PanelImages[i].color = buttonsGradient.Evaluate(i / Mathf.Max(len, 1));
 
                 scene.PanelObjects[i].SetActive(true);
 
