@@ -71,7 +71,7 @@ public class AudioManager : MonoBehaviour
         // A missing clip plays nothing and returns null, so callers must check the result.
         if (clip == null) return null;
 
-        var go = Instantiate(audioSource) as SoundObject;
+        var go = Instantiate(audioSource);
         go.clip = clip;
         // Blend 0 is fully 2D: listener position has no effect.
         go.source.spatialBlend = 0;
@@ -86,7 +86,7 @@ public class AudioManager : MonoBehaviour
     {
         if (clip == null) return null;
 
-        var go = Instantiate(audioSource,pos,Quaternion.identity) as SoundObject;
+        var go = Instantiate(audioSource,pos,Quaternion.identity);
         go.clip = clip;
         // Blend 1 is fully 3D, heard from pos.
         go.source.spatialBlend = 1;

@@ -177,7 +177,7 @@ public class CharUnlockScreen : MenuBase
                 if (timer >= 1)
                 {
                     timer = 0;
-                    ParticleSystem dust = Instantiate(dustEffect) as ParticleSystem;
+                    ParticleSystem dust = Instantiate(dustEffect);
                     dust.transform.SetParent(camLocationPreview);
                     state = UnlockAnimState.CamGetCloser;
                     skeleton.animator.CrossFade("GetUpProne",0.3f);

@@ -116,7 +116,7 @@ public class CharacterSelect : MenuBase
                 currentSkin = Main.activeSkin;
 
             // load skin prefab
-            skeleton = Instantiate(Main.instance.skeletonBase) as Skeleton;
+            skeleton = Instantiate(Main.instance.skeletonBase);
             skeleton.transform.SetParent(charTransform, false);
             skeleton.transform.localPosition = Vector3.zero;
             skeleton.transform.localRotation = Quaternion.identity;
@@ -125,7 +125,7 @@ public class CharacterSelect : MenuBase
             {
                 HumanBaseData skinData = Main.instance.allCharacters[i];
 
-                UI.CharacterSelectButton button = Instantiate(characterSelectPrefab) as UI.CharacterSelectButton;
+                UI.CharacterSelectButton button = Instantiate(characterSelectPrefab);
                 button.LoadSkin(skinData);
                 button.transform.SetParent(characterSelectButtonHolder, false);
 

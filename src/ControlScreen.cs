@@ -497,9 +497,9 @@ public class ControlScreen : MenuBase
     /// <summary>
     /// speed up event
     /// </summary>
-    public void UpdateSpeedUpProgress(float num)
+    public void UpdateSpeedUpProgress(float progress)
     {
-        dangerMeterBar.fillAmount = num;
+        dangerMeterBar.fillAmount = progress;
     }
 
     public void SpeedUp(int level)

@@ -50,16 +50,16 @@ public class FixedTile : LevelData
 	/// </summary>
 	public void fillGrids(Vector2 mapTopLeft, bool[] grids, FixedTile[] tileData)
 	{
-		bool flag = true;
-		Vector2 vector = mapTopLeft - topLeft;
-		if (vector.x >= 0f && vector.x < (float)OpenWorldProceduralLevel.drawDistance && vector.y >= 0f && vector.y < (float)OpenWorldProceduralLevel.drawDistance)
+		bool outsideWindow = true;
+		Vector2 offset = mapTopLeft - topLeft;
+		if (offset.x >= 0f && offset.x < OpenWorldProceduralLevel.drawDistance && offset.y >= 0f && offset.y < OpenWorldProceduralLevel.drawDistance)
 		{
-			int num = (int)(vector.x + vector.y * (float)OpenWorldProceduralLevel.drawDistance);
-			grids[num] = true;
-			tileData[num] = this;
-			flag = false;
+			int index = (int)(offset.x + offset.y * OpenWorldProceduralLevel.drawDistance);
+			grids[index] = true;
+			tileData[index] = this;
+			outsideWindow = false;
 		}
-		if (flag)
+		if (outsideWindow)
 		{
 			UnityEngine.Object.Destroy(base.gameObject);
 		}

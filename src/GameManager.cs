@@ -163,9 +163,9 @@ public class GameManager : MonoBehaviour {
 		Main.instance.addMoney(1);
 	}
 
-	public void addMoney(int num) {
-		coinEarned+=num;
-		Main.instance.addMoney(num);
+	public void addMoney(int amount) {
+		coinEarned+=amount;
+		Main.instance.addMoney(amount);
 	}
 
 	/// <summary>
@@ -228,7 +228,7 @@ public class GameManager : MonoBehaviour {
 		currentMap.init ();
 
 		///HumanHandle
-		CharacterMain human = (CharacterMain)Instantiate(sourceHuman, currentMap.getPlayerSpawnPoint(), sourceHuman.transform.rotation);
+		CharacterMain human = Instantiate(sourceHuman, currentMap.getPlayerSpawnPoint(), sourceHuman.transform.rotation);
 		// Every spawn path below reads HumanBase.activeHuman, so it must be set before any enemy
 		// is added.
 		HumanBase.activeHuman = human.humanBase;
@@ -332,7 +332,7 @@ public class GameManager : MonoBehaviour {
 	}
 
 	public DropHeli AddHeli(Vector3 pos) {
-		DropHeli heli =  (DropHeli)Instantiate(sourceHeli, pos, Utility.RandomRotationY ());
+		DropHeli heli =  Instantiate(sourceHeli, pos, Utility.RandomRotationY ());
 		heli.transform.SetParent (temp);
 
 		return heli;
@@ -354,7 +354,7 @@ public class GameManager : MonoBehaviour {
 	}
 
 	public IdleZombie addZombieIdle(Vector3 pos, EnemyData data) {
-		IdleZombie enemy = (IdleZombie)Instantiate (sourceZombieIdle, pos, Utility.RandomRotationY());
+		IdleZombie enemy = Instantiate (sourceZombieIdle, pos, Utility.RandomRotationY());
 		enemy.loadEnemyData (data);
 		enemy.transform.SetParent (temp);
 
@@ -368,7 +368,7 @@ public class GameManager : MonoBehaviour {
 	/// and the distance cull; idle zombies are not.
 	/// </summary>
 	public EnemyMain addZombie(Vector3 pos, EnemyData data) {
-		EnemyMain enemy = (EnemyMain)Instantiate (sourceZombieBasic, pos, Utility.RandomRotationY());
+		EnemyMain enemy = Instantiate (sourceZombieBasic, pos, Utility.RandomRotationY());
 		enemy.enemyBase.loadEnemyData (data);
 		enemies.Add (enemy.enemyBase);
 
@@ -377,7 +377,7 @@ public class GameManager : MonoBehaviour {
 	}
 
 	public EnemyMain addDracula(Vector3 pos) {
-		EnemyMain enemy = (EnemyMain)Instantiate (sourceDraculaPrefab, pos, Utility.RandomRotationY());
+		EnemyMain enemy = Instantiate (sourceDraculaPrefab, pos, Utility.RandomRotationY());
 		enemy.enemyBase.loadEnemyData (draculaEnemyData);
 		enemies.Add (enemy.enemyBase);
 
@@ -585,30 +585,30 @@ public class GameManager : MonoBehaviour {
 	/// <summary>
 	/// Every effect is parented to temp so clearPuppets removes it on the next init.
 	/// </summary>
-	public GameObject addEffect(GameObject gameObject) {
-		GameObject motherGameObject = (GameObject)GameObject.Instantiate(gameObject);
-		motherGameObject.transform.SetParent(temp);
+	public GameObject addEffect(GameObject prefab) {
+		GameObject effect = GameObject.Instantiate(prefab);
+		effect.transform.SetParent(temp);
 
-		return motherGameObject;
+		return effect;
 	}
 
-	public GameObject addEffect(GameObject gameObject, Vector3 position) {
-		GameObject motherGameObject = addEffect (gameObject);
+	public GameObject addEffect(GameObject prefab, Vector3 position) {
+		GameObject effect = addEffect (prefab);
 
-		motherGameObject.transform.position = position;
+		effect.transform.position = position;
 
-		return motherGameObject;
+		return effect;
 	}
 
-	public GameObject addEffect(GameObject gameObject, Vector3 position, Quaternion rotation) {
-		GameObject gameobject = addEffect (gameObject, position);
-		gameobject.transform.rotation = rotation;
+	public GameObject addEffect(GameObject prefab, Vector3 position, Quaternion rotation) {
+		GameObject effect = addEffect (prefab, position);
+		effect.transform.rotation = rotation;
 
-		return gameobject;
+		return effect;
 	}
 
 	public CoinHandler dropCoin(Vector3 pos, Vector3 velocity) {
-		CoinHandler coin = (CoinHandler)Instantiate (sourceCoin, pos, Quaternion.identity);
+		CoinHandler coin = Instantiate (sourceCoin, pos, Quaternion.identity);
 		coin.addVelocity(velocity);
 		coin.transform.SetParent(temp);
 
@@ -616,15 +616,15 @@ public class GameManager : MonoBehaviour {
 	}
 
 	public CoinHandler dropCoin(Vector3 pos) {
-		CoinHandler coin = (CoinHandler)Instantiate (sourceCoin, pos, Quaternion.identity);
+		CoinHandler coin = Instantiate (sourceCoin, pos, Quaternion.identity);
 		coin.transform.SetParent(temp);
 
 		return coin;
 	}
 
 	public void footStep(Vector3 pos, Quaternion rot) {
-		GameObject gameobject = (GameObject) Instantiate (footStepEffect, pos, rot);
-		gameobject.transform.SetParent (temp);
+		GameObject footStepInstance = Instantiate (footStepEffect, pos, rot);
+		footStepInstance.transform.SetParent (temp);
 	}
 
 	public FixedTile getCurrentTile() {
@@ -773,7 +773,7 @@ public class GameManager : MonoBehaviour {
 					pointA.y = 0f;
 					pointB.y = 0;
 					// Faces the vehicle toward the player's position at spawn time.
-					ExplodingVehicles vehicle = (ExplodingVehicles)Instantiate (currentExplodingVehicle [UnityEngine.Random.Range (0, currentExplodingVehicle.Length)], pointB, Quaternion.LookRotation (pointA - pointB));
+					ExplodingVehicles vehicle = Instantiate (currentExplodingVehicle [UnityEngine.Random.Range (0, currentExplodingVehicle.Length)], pointB, Quaternion.LookRotation (pointA - pointB));
 					vehicle.ActiveCharge ();
 					vehicle.transform.SetParent (temp);
 

@@ -235,15 +235,15 @@ public class Main : MonoBehaviour
     /// Only the stored value and the event change here. The shown number catches up through
     /// UpdateMoney.
     /// </summary>
-    public void setMoney(int num)
+    public void setMoney(int amount)
     {
-        GameData.money = num;
+        GameData.money = amount;
         moneyChangedEvent.Invoke();
     }
 
-    public void addMoney(int num)
+    public void addMoney(int amount)
     {
-        GameData.money += num;
+        GameData.money += amount;
         moneyChangedEvent.Invoke();
     }
 
@@ -478,13 +478,13 @@ public class Main : MonoBehaviour
     /// When no ease is running (target equals current), this starts one. Otherwise it only
     /// retargets the running ease.
     /// </summary>
-    public void SetTimeScale(float num)
+    public void SetTimeScale(float timeScale)
     {
-        if(TargetTimeScale != num)
+        if(TargetTimeScale != timeScale)
         {
             if(TargetTimeScale == Time.timeScale)
             {
-                TargetTimeScale = num;
+                TargetTimeScale = timeScale;
                 if(!timeScaleIsUpdating)
                 {                 
                     StartCoroutine(updateTimeScale());
@@ -492,7 +492,7 @@ public class Main : MonoBehaviour
             }
             else
             {
-                TargetTimeScale = num;
+                TargetTimeScale = timeScale;
             }
         }
     }

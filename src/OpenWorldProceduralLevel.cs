@@ -196,7 +196,7 @@ public class OpenWorldProceduralLevel : MapBase
 
 					if (tileList.Count > 0)
 					{
-						generatedTile = Instantiate(tileList[Random.Range(0, tileList.Count)], pos, Quaternion.identity) as FixedTile;
+						generatedTile = Instantiate(tileList[Random.Range(0, tileList.Count)], pos, Quaternion.identity);
 					}
 					else
 					{

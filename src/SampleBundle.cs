@@ -36,7 +36,7 @@ public class SampleBundle : MenuBase
         // The preview skeleton is created on the first visit only and reused afterwards.
         if (needInit)
         {
-            sampleSkeleton = Instantiate(Main.instance.skeletonBase) as Skeleton;
+            sampleSkeleton = Instantiate(Main.instance.skeletonBase);
             sampleSkeleton.transform.SetParent(playerHolder, false);
             sampleSkeleton.transform.localPosition = Vector3.zero;
             needInit = false;

@@ -11,9 +11,9 @@ namespace Helpers
 		public static Quaternion RandomRotationY()
 		{
 			// Zeroing y keeps the facing direction horizontal.
-			Vector3 vector = Random.insideUnitSphere;
-			vector.y = 0f;
-			return Quaternion.LookRotation(vector);
+			Vector3 direction = Random.insideUnitSphere;
+			direction.y = 0f;
+			return Quaternion.LookRotation(direction);
 		}
 
 		/// Give random position

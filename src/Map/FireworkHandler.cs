@@ -47,11 +47,11 @@ namespace Map
 					// to a single spark and sound.
 					if (isAlive)
 					{
-						ParticleSystem particleSystem = Object.Instantiate(GameManager.instance.sourceFireworkSpark);
-						particleSystem.startColor = activeColor;
-						particleSystem.subEmitters.death0.startColor = activeColor;
-						particleSystem.transform.position = base.transform.position;
-						particleSystem.transform.SetParent(GameManager.instance.temp);
+						ParticleSystem spark = Object.Instantiate(GameManager.instance.sourceFireworkSpark);
+						spark.startColor = activeColor;
+						spark.subEmitters.death0.startColor = activeColor;
+						spark.transform.position = base.transform.position;
+						spark.transform.SetParent(GameManager.instance.temp);
 						AudioManager.instance.playSfx2D(AudioManager.instance.fireworkExploded, GameManager.instance.temp);
 						GameCamera.instance.shakeCam();
 						Object.Destroy(base.gameObject);
@@ -70,10 +70,10 @@ namespace Map
 				{
 					return;
 				}
-				Vector3 vector = base.transform.position - HumanBase.activeHuman.transform.position;
+				Vector3 diff = base.transform.position - HumanBase.activeHuman.transform.position;
 				// A squared distance of 40 means the player is within about 6.3 units. The colour
 				// is picked once and shared by the tail and the burst.
-				if (vector.sqrMagnitude < 40f)
+				if (diff.sqrMagnitude < 40f)
 				{
 					activeColor = colour.Evaluate(Random.value);
 					tailParticle.startColor = activeColor;
@@ -82,11 +82,9 @@ namespace Map
 					GameTaskManager.Instance.CustomEventTrigger(TaskEvent.Trigger, SpawnItem.Firework);
 					launched = true;
 				}
-				else if (GameData.ActivateFireworkTaskTutorial && vector.sqrMagnitude < 100f && GameManager.instance.ingame && HumanBase.activeHuman != null && !GameSettings.disableTask && (bool)GameTaskManager.Instance.activeTask && GameTaskManager.Instance.activeTask.taskType == TaskEvent.Trigger && GameTaskManager.Instance.ActiveSpawnItem() == SpawnItem.Firework)
+				else if (GameData.ActivateFireworkTaskTutorial && diff.sqrMagnitude < 100f && GameManager.instance.ingame && HumanBase.activeHuman != null && !GameSettings.disableTask && GameTaskManager.Instance.activeTask && GameTaskManager.Instance.activeTask.taskType == TaskEvent.Trigger && GameTaskManager.Instance.ActiveSpawnItem() == SpawnItem.Firework)
 				{
-					TaskTutorialData taskTutorialData = new TaskTutorialData();
-					taskTutorialData.PositionEnd = base.transform.position;
-					Main.instance.controlScreen.InitTaskTutorialPrompt(tutorialLocaleID, taskTutorialData);
+					Main.instance.controlScreen.InitTaskTutorialPrompt(tutorialLocaleID, new TaskTutorialData { PositionEnd = base.transform.position });
 					GameData.ActivateFireworkTaskTutorial = false;
 				}
 			}

@@ -55,10 +55,10 @@ namespace Map
 			// second ragdoll before the deferred Destroy runs.
 			if (isAlive && collision.relativeVelocity.sqrMagnitude >= 160f)
 			{
-				Skeleton skeleton = Object.Instantiate(GameManager.instance.sourceSurvivorRagdoll);
-				skeleton.skinnedRenderer.material = this.skeleton.skinnedRenderer.material;
-				skeleton.mirrorPose(this.skeleton);
-				skeleton.transform.SetParent(GameManager.instance.temp);
+				Skeleton ragdoll = Object.Instantiate(GameManager.instance.sourceSurvivorRagdoll);
+				ragdoll.skinnedRenderer.material = this.skeleton.skinnedRenderer.material;
+				ragdoll.mirrorPose(this.skeleton);
+				ragdoll.transform.SetParent(GameManager.instance.temp);
 				Object.Destroy(base.gameObject);
 				isAlive = false;
 			}

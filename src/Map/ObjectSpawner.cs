@@ -21,7 +21,7 @@ namespace Map
 			// become seasonal items. Otherwise only 30% spawn.
 			if (ID == SpawnID.TaskObject)
 			{
-				if ((bool)Main.instance.activeSeason && Main.instance.activeSeason.CustomSpawns.Length != 0)
+				if (Main.instance.activeSeason && Main.instance.activeSeason.CustomSpawns.Length != 0)
 				{
 					chance = 1f;
 					if (Random.value < 0.7f)
@@ -135,8 +135,8 @@ namespace Map
 				else if (ID == SpawnID.Survivor)
 				{
 					// A survivor spawns upright and stays parented to the spawn point.
-					GameObject gameObject = (GameObject)Object.Instantiate(original, base.transform.position, Quaternion.identity);
-					gameObject.transform.SetParent(base.transform);
+					GameObject survivor = Object.Instantiate(original, base.transform.position, Quaternion.identity);
+					survivor.transform.SetParent(base.transform);
 				}
 				else
 				{
@@ -146,20 +146,20 @@ namespace Map
 						// component.
 						return;
 					}
-					GameObject gameObject2 = (GameObject)Object.Instantiate(original, base.transform.position, base.transform.rotation);
+					GameObject spawned = Object.Instantiate(original, base.transform.position, base.transform.rotation);
 					if (ID == SpawnID.ExplodingCar)
 					{
 						// Vehicles go under the shared temp parent, not the spawn point, so
 						// removing the point does not remove them.
-						gameObject2.transform.SetParent(GameManager.instance.temp);
+						spawned.transform.SetParent(GameManager.instance.temp);
 					}
 					else
 					{
-						gameObject2.transform.SetParent(base.transform);
+						spawned.transform.SetParent(base.transform);
 					}
 					if (ID == SpawnID.Coin)
 					{
-						gameObject2.GetComponent<CoinHandler>().flagExpired(false);
+						spawned.GetComponent<CoinHandler>().flagExpired(false);
 					}
 				}
 				// Only this component is removed. The point stays as the parent of what it
