@@ -125,7 +125,7 @@ public class CashOpeningScreen : MenuBase
         charPreview.updateLooks(Main.activeSkin);
         GameCamera.instance.SetupCameraEffect(Main.activeSkin.CameraEffect);
         GameCamera.instance.UpdateSky(lookChestsTransform.position);
-        charPreview.animator.SetInteger("Animation_int", 41);
+        charPreview.animator.SetInteger("Animation_int", (int)Player.IdleType.KickPose);
         SetShadow(charPreview.transform, ShadowCastingMode.Off);
 
         // Puts the door, character and timers back to their starting pose so the cutscene replays

@@ -93,7 +93,7 @@ public class CharacterSelect : MenuBase
 
     private void Start()
     {
-        randomCharCostText.text = 200.ToString();
+        randomCharCostText.text = GameSettings.giftCost.ToString();
     }
 
     public override void init()
@@ -335,16 +335,16 @@ public class CharacterSelect : MenuBase
     {
         // Costs 200 coins and does nothing when the player cannot pay; this matches the price
         // shown in Start.
-        if (Data.GameData.money >= 200)
+        if (Data.GameData.money >= GameSettings.giftCost)
         {
             // The back button is cleared so it does nothing during the reveal; the reveal sets it
             // again at the end.
             Main.BackButtonHandler = null;
-            Main.instance.addMoney(-200);
+            Main.instance.addMoney(-GameSettings.giftCost);
 
             // The first few unlocks use getUniqueCharacter and later ones getRandomCharacter, with
             // the switch at 5 unlocked characters.
-            if (Data.GameData.unlockedCharsID.Count <= 5)
+            if (Data.GameData.unlockedCharsID.Count <= GameSettings.uniqueCharacterCount)
             {
                 Main.instance.charUnlockScreen.unlock(Main.instance.getUniqueCharacter(Main.activeSkin));
             }

@@ -107,7 +107,7 @@ public class ControlScreen : MenuBase
 
     private void Start()
     {
-        powerupPriceText.text = 50.ToString();
+        powerupPriceText.text = Helpers.GameSettings.powerupCost.ToString();
     }
 
     /// <summary>
@@ -552,7 +552,7 @@ public class ControlScreen : MenuBase
     {
         // Costs 50 coins; the shuffle sets powerupReadyToTrigger false, so a tap during the
         // shuffle is ignored.
-        if ( powerupReadyToTrigger && isActiveAndEnabled && Data.GameData.money >= 50 && !HumanBase.activeHuman.wasted )
+        if ( powerupReadyToTrigger && isActiveAndEnabled && Data.GameData.money >= Helpers.GameSettings.powerupCost && !HumanBase.activeHuman.wasted )
         {
             powerupReadyToTrigger = false;
 
@@ -564,7 +564,7 @@ public class ControlScreen : MenuBase
             powerupPanel.hide();
 
             // deduct the money
-            GameManager.instance.addMoney(-50);
+            GameManager.instance.addMoney(-Helpers.GameSettings.powerupCost);
             AudioManager.instance.playSfx2D(AudioManager.instance.powerupActivated, GameManager.instance.temp);
         }
     }
@@ -575,7 +575,7 @@ public class ControlScreen : MenuBase
     public void ShowPowerup()
     {
         // check for power up to initialize, do not need to show power up icon in the tutorial mode
-        if (Data.GameData.money >= 50 && Data.GameData.tutorialCompleted && GameManager.instance.ingame && currentPowerupType == Game.PowerupsType.None &&
+        if (Data.GameData.money >= Helpers.GameSettings.powerupCost && Data.GameData.tutorialCompleted && GameManager.instance.ingame && currentPowerupType == Game.PowerupsType.None &&
             powerupReadyToTrigger && !powerupPanel.isShow )
         {
             powerUpTitleText.text = string.Empty;

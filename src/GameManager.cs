@@ -666,7 +666,7 @@ public class GameManager : MonoBehaviour {
 				if (speedUpTimer >= nextSpeedUpTime) {
 
 					// The next regular zombie spawn is delayed 2 seconds after each speed-up.
-					enemySpawnTimer = 2;
+					enemySpawnTimer = REST_TIME;
 
 					speedUpTimer = 0;
 

@@ -351,24 +351,24 @@ public class Main : MonoBehaviour
 
     public HumanBaseData getRandomCharacter()
     {
-        // Draws common 94%, rare 5%, epic 1%. For example, Random.value 0.97 gives seed 97, which
+        // Draws common 94%, rare 5%, epic 1%. For example, Random.value 0.97 gives roll 97, which
         // becomes 3 after subtracting 94, so the draw is rare. The pool for the drawn rarity must
         // not be empty: Range(0, 0) returns 0 and indexing an empty list throws.
-        float seed = UnityEngine.Random.value * 100;
-        if (seed < 94)
+        float roll = UnityEngine.Random.value * GameSettings.TotalWeight;
+        if (roll < GameSettings.commonWeight)
         {
             return commonCharacters[UnityEngine.Random.Range(0, commonCharacters.Count)];
         }
         else
         {
-            seed -= 94;
-            if (seed < 5)
+            roll -= GameSettings.commonWeight;
+            if (roll < GameSettings.RareWeight)
             {
                 return rareCharacters[UnityEngine.Random.Range(0, rareCharacters.Count)];
             }
             else
             {
-                seed -= 5;
+                roll -= GameSettings.RareWeight;
                 return epicCharacters[UnityEngine.Random.Range(0, epicCharacters.Count)];
             }
         }

@@ -24,7 +24,7 @@ public class Mine : MonoBehaviour {
                 switchButton.transform.localPosition = Vector3.down * 0.1f;
             }
 
-            timer = 1f;
+            timer = delay;
         } else {
             timer -= Time.deltaTime;
         }

@@ -94,7 +94,7 @@ public class SampleBundle : MenuBase
     public void pickChar1()
     {
         //Reset remaining tries
-        GameData.sampleBundleTriesLeft = 5;
+        GameData.sampleBundleTriesLeft = Helpers.GameSettings.sampleBundleTriesNum;
 
         // Both activeSkin and sampleBundleSkin point at the suggested skin.
         Main.activeSkin = Main.sampleBundleSkin = suggestedSkin;

@@ -154,12 +154,12 @@ namespace Data
         }
         private static DateTime parseTime(string saveID)
         {
-            long temp = 0;
-            if (long.TryParse(PlayerPrefs.GetString(saveID), out temp))
+            long ticks = 0;
+            if (long.TryParse(PlayerPrefs.GetString(saveID), out ticks))
             {
                 // The saved ticks are turned back into a DateTime with Kind left unspecified. The
                 // stored values come from UtcNow, so they should be compared with UtcNow.
-                return new DateTime(temp);
+                return new DateTime(ticks);
             }
             // A missing or unparsable value falls back to local time, unlike the UTC values that
             // are saved.
@@ -368,7 +368,7 @@ namespace Data
         {
             // The rating prompt needs the player's consent flag, at least three unlocked
             // characters and an internet connection.
-            return askForRate && unlockedCharsID.Count >= 3 && GameSettings.haveInternetConnection;
+            return askForRate && unlockedCharsID.Count >= rateCharacterNum && GameSettings.haveInternetConnection;
         }
 
         public static void setupLocalNotifs()

@@ -159,15 +159,15 @@ namespace Game
                         bool won = playerNumSquat > opponentNumSquat;
                         Opponent.SetBool("squatUp", false);
                         baseManagementScreen.characterSkeleton.animator.SetBool("squatUp", false);
-                        baseManagementScreen.characterSkeleton.animator.SetInteger("Animation_int", won ? 38 : 9);
-                        Opponent.SetInteger("Animation_int", won ? 9 : 38);
+                        baseManagementScreen.characterSkeleton.animator.SetInteger("Animation_int", won ? (int)Player.IdleType.Victory : (int)Player.IdleType.SitOnGround);
+                        Opponent.SetInteger("Animation_int", won ? (int)Player.IdleType.SitOnGround : (int)Player.IdleType.Victory);
 
                         UIManager.ShowPanels(squatEndGameMenu);
 
                         // Only scores above 15 are sent to the leaderboard.
                         if (playerNumSquat > 15)
                         {
-                            GameServicesManager.SubmitScore("best_squats", playerNumSquat);
+                            GameServicesManager.SubmitScore(GameSettings.LeaderboardSquatsID, playerNumSquat);
                         }
                         gameStarted = false;
                         alertSprite.gameObject.SetActive(false);
@@ -180,7 +180,7 @@ namespace Game
                             UIManager.ShowPanels(m_watchVideoAnim);
 
                             // Base win reward is 5 coins; watching the ad raises the target to 10.
-                            targetReward = 5;
+                            targetReward = GameSettings.RewardSquat;
                             currentReward = 0;
                             squatRewardText.text = " 0";
                             StartCoroutine(Counting());
@@ -330,7 +330,7 @@ namespace Game
 
         public void ShowLeaderboard()
         {
-            GameServicesManager.ShowLeaderboard("best_squats");
+            GameServicesManager.ShowLeaderboard(GameSettings.LeaderboardSquatsID);
         }
     }
 }

@@ -60,7 +60,7 @@ namespace Helpers {
 
 			// Unity Ads is used only after more than 25 plays and while no rating prompt is
 			// pending.
-			if (Advertisement.isSupported && Advertisement.IsReady () && !GameData.askForRate && GameData.numPlay > 25) {
+			if (Advertisement.isSupported && Advertisement.IsReady () && !GameData.askForRate && GameData.numPlay > GameSettings.NumPlayBeforeUnityAds) {
 				Client.SendEventHit ("AdsEvent", "ShowUnityAds", string.Empty, -1, false);
 
 				Advertisement.Show (string.Empty, unityAdsOption);

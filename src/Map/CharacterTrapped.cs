@@ -181,11 +181,11 @@ namespace Map
         {
             if (Random.value < 0.5f)
             {
-                skeleton.animator.SetInteger("Animation_int", 9);
+                skeleton.animator.SetInteger("Animation_int", (int)Player.IdleType.SitOnGround);
             }
             else
             {
-                skeleton.animator.SetInteger("Animation_int", 10);
+                skeleton.animator.SetInteger("Animation_int", (int)Player.IdleType.Wave);
             }
             skeleton.skinnedRenderer.material = GameManager.instance.getSurvivorMaterial();
         }

@@ -100,7 +100,7 @@ namespace UI
         public void ShowLeaderboard()
         {
             Debug.Log("debug show leaderboards" + UM_GameServiceManager.Instance.ConnectionSate);
-            Helpers.GameServicesManager.ShowLeaderboard("top_survivors");
+            Helpers.GameServicesManager.ShowLeaderboard(Helpers.GameSettings.LeaderboardRunningID);
         }
 
         public void ShowAchievements()
