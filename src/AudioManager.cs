@@ -71,29 +71,29 @@ public class AudioManager : MonoBehaviour
         // A missing clip plays nothing and returns null, so callers must check the result.
         if (clip == null) return null;
 
-        var go = Instantiate(audioSource);
-        go.clip = clip;
+        var sound = Instantiate(audioSource);
+        sound.clip = clip;
         // Blend 0 is fully 2D: listener position has no effect.
-        go.source.spatialBlend = 0;
+        sound.source.spatialBlend = 0;
         // Mute is copied at spawn; later changes arrive through sfxMuteEvent.
-        go.source.mute = Data.GameData.sfxMute;
-        go.transform.SetParent(parent);
+        sound.source.mute = Data.GameData.sfxMute;
+        sound.transform.SetParent(parent);
 
-        return go;
+        return sound;
     }
 
     public SoundObject playSfx3D(AudioClip clip, Vector3 pos, Transform parent)
     {
         if (clip == null) return null;
 
-        var go = Instantiate(audioSource,pos,Quaternion.identity);
-        go.clip = clip;
+        var sound = Instantiate(audioSource,pos,Quaternion.identity);
+        sound.clip = clip;
         // Blend 1 is fully 3D, heard from pos.
-        go.source.spatialBlend = 1;
-        go.source.mute = Data.GameData.sfxMute;
-        go.transform.SetParent(parent);
+        sound.source.spatialBlend = 1;
+        sound.source.mute = Data.GameData.sfxMute;
+        sound.transform.SetParent(parent);
 
-        return go;
+        return sound;
     }
 
     public void playBgm(AudioClip clip)

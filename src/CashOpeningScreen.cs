@@ -306,7 +306,7 @@ public class CashOpeningScreen : MenuBase
                 // Clamp01 lets progress reach exactly 1, so this equality test does end the state.
                 if (progress == 1)
                 {
-                    state = AnimationState.MoveToChestWait;;
+                    state = AnimationState.MoveToChestWait;
                     timer = 1;
                     charPreview.animator.SetInteger("Animation_int", 0);
                     charPreview.transform.rotation = charEndRotation.rotation;

@@ -613,18 +613,18 @@ public class ControlScreen : MenuBase
         int shuffleCount = 0;
         // Starts at a random index and steps through the list in order, so the final pick is not
         // uniformly random.
-        int iconQueue = Random.Range(0, Main.instance.allPowerups.Length);
+        int powerupIndex = Random.Range(0, Main.instance.allPowerups.Length);
 
         bool canReshuffle = true;
         while ( duration > 0 )
         {
             if (shuffleTimer < 0 )
             {
-                currentPowerupData = Main.instance.allPowerups[iconQueue];
+                currentPowerupData = Main.instance.allPowerups[powerupIndex];
                 
                 powerupIcon.sprite = currentPowerupData.Icon;
                 currentPowerupType = currentPowerupData.Type;
-                iconQueue = ++iconQueue % Main.instance.allPowerups.Length;
+                powerupIndex = ++powerupIndex % Main.instance.allPowerups.Length;
 
                 shuffleCount++;
                 // The icon slows down as it goes: every 0.02s, then 0.05s after 3 swaps, 0.1s

@@ -20,8 +20,8 @@ class EffectRepositionLocal : ExtraEffectBase
 	public override void triggerOnScared ()
 	{
 		objectTransform.SetParent(transform);
-		originalPosition = objectTransform.transform.localPosition;
-		originalRotation = objectTransform.transform.localRotation;
+		originalPosition = objectTransform.localPosition;
+		originalRotation = objectTransform.localRotation;
 
 		startTransition = true;
 		base.triggerOnScared();
@@ -34,8 +34,8 @@ class EffectRepositionLocal : ExtraEffectBase
 			timer += Time.deltaTime;
 			// For example, 0.15 s into 0.3 s puts it halfway. Lerp clamps time above 1.
 			float time = timer/ transitionTime;
-			objectTransform.transform.localPosition = Vector3.Lerp(originalPosition, Vector3.zero, time);
-			objectTransform.transform.localRotation = Quaternion.Lerp(originalRotation, Quaternion.identity, time);
+			objectTransform.localPosition = Vector3.Lerp(originalPosition, Vector3.zero, time);
+			objectTransform.localRotation = Quaternion.Lerp(originalRotation, Quaternion.identity, time);
 
 			if(time >= 1)
 			{

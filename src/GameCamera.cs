@@ -280,8 +280,8 @@ public class GameCamera : MonoBehaviour
 		{
 			if (target == null) return;
 			RaycastHit hit;
-			Vector3 nVct = target.position - transform.position;
-			if (Physics.SphereCast(transform.position, 2f, nVct, out hit))
+			Vector3 toTarget = target.position - transform.position;
+			if (Physics.SphereCast(transform.position, 2f, toTarget, out hit))
 			{
 				FadeOutSwitcher fadeOutSwitcher = hit.collider.GetComponent<FadeOutSwitcher>();
 				if (fadeOutSwitcher)

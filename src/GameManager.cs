@@ -397,18 +397,18 @@ public class GameManager : MonoBehaviour {
 			while (tryCount > 0) {
 				tryCount--;
 				Vector3 requiredPos = HumanBase.activeHuman.transform.position;
-				bool nextStep = true;
+				bool canSpawn = true;
 				if (checkCamera) {
 					float valuePick = UnityEngine.Random.value;
 					if (valuePick < 0.2f) {
 						requiredPos = currentMap.getEnemySpawnPoint ();
 
-						Vector3 c = GameCamera.instance.cam.WorldToViewportPoint(requiredPos);
+						Vector3 viewportPos = GameCamera.instance.cam.WorldToViewportPoint(requiredPos);
 						// The viewport bounds are widened past 0 to 1, so points slightly
 						// off-screen still count as visible and are rejected.
-						if (c.x < -0.1f || c.x > 1.25f || c.y < -0.1f || c.y > 1.1f) {
+						if (viewportPos.x < -0.1f || viewportPos.x > 1.25f || viewportPos.y < -0.1f || viewportPos.y > 1.1f) {
 						} else {
-							nextStep = false;
+							canSpawn = false;
 						}
 
 					} else if (valuePick < 0.85f) {
@@ -418,7 +418,7 @@ public class GameManager : MonoBehaviour {
 						// is dropped back to y 0.
 						requiredPos.y = 1.4f;
 						if (Physics.CheckSphere (requiredPos, .5f)) {
-							nextStep = false;
+							canSpawn = false;
 						} else {
 							requiredPos.y = 0;
 						}
@@ -427,7 +427,7 @@ public class GameManager : MonoBehaviour {
 						requiredPos += Utility.GetRandomPointOutsideCamera ();
 						requiredPos.y = 1.3f;
 						if (Physics.CheckSphere (requiredPos, .5f)) {
-							nextStep = false;
+							canSpawn = false;
 						} else {
 							requiredPos.y = 0;
 						}
@@ -436,7 +436,7 @@ public class GameManager : MonoBehaviour {
 					requiredPos = currentMap.getEnemySpawnPoint ();
 				}
 
-				if (nextStep) {
+				if (canSpawn) {
 					return addZombie (requiredPos, getEnemydata ());
 				}
 			}

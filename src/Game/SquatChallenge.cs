@@ -229,12 +229,12 @@ namespace Game
         void AddSquatTriggers(Animator anim, System.Action<bool> action)
         {
 
-            var squatUp = anim.GetBehaviours<SquatAnimationEvent>();
+            var squatEvents = anim.GetBehaviours<SquatAnimationEvent>();
 
 
-            for (int i = 0; i < squatUp.Length; i++)
+            for (int i = 0; i < squatEvents.Length; i++)
             {
-                squatUp[i].Trigger = action;
+                squatEvents[i].Trigger = action;
             }
         }
 

@@ -139,7 +139,7 @@ namespace Map
                     for (int i = 0; i < 4; i++)
                     {
                         float angl = i * Mathf.PI * 0.5f;
-                        CoinHandler coinObj = GameManager.instance.dropCoin(originalPosition, new Vector3(Mathf.Sin(angl) * 15f, 0, Mathf.Cos(angl) * 15f));
+                        GameManager.instance.dropCoin(originalPosition, new Vector3(Mathf.Sin(angl) * 15f, 0, Mathf.Cos(angl) * 15f));
                     }
 
                     GameData.numSurvivorSaved++;

@@ -41,7 +41,7 @@ namespace Map
                         break;
                     case 1:
                         {
-                            transform.transform.rotation = Quaternion.RotateTowards(transform.transform.rotation, heliTargetAngle, Time.deltaTime * 30);
+                            transform.rotation = Quaternion.RotateTowards(transform.rotation, heliTargetAngle, Time.deltaTime * 30);
                             transform.Translate(Vector3.back * 15 * Time.deltaTime);
                         }
                         break;
